@@ -23,6 +23,19 @@ public class DataStoreTests : IDisposable
         return new[] { m.name, m.chipLoad, m.cuttingSpeed, m.unitPower };
     }
 
+    // Params' fields in their declared order: the default values, then the machine limits.
+    static double[] ParamValues()
+    {
+        return typeof(Params).GetFields().Select(f => (double)f.GetValue(null)).ToArray();
+    }
+
+    static void SetParams(double[] values)
+    {
+        FieldInfo[] fields = typeof(Params).GetFields();
+        for (int i = 0; i < fields.Length; i++)
+            fields[i].SetValue(null, values[i]);
+    }
+
     [Fact]
     public void NewPathCreatesEmptyStoreAndTellsWhere()
     {
@@ -69,11 +82,7 @@ public class DataStoreTests : IDisposable
         Assert.Equal(new[] { "Aluminium", "0", "800", "" }, Row(items[0]));
         Assert.Equal(new[] { "Steel", 0.002.ToString(), "100", 1.5.ToString() }, Row(items[1]));
         Assert.Equal(2, items.Count);
-        Assert.Equal(new[] { 10.5, 0.003, 12000, 2, 0.3, 0.8, 0.25, 0.125, 0.5, 600 },
-            new[] { Params.feedRate, Params.chipLoad, Params.spindleRPM, Params.spindlePower, Params.unitPower,
-                Params.spindleEffic, Params.cutWidth, Params.cutDepth, Params.cutterDiam, Params.cuttingSpeed });
-        Assert.Equal(new double[] { 1000, 24000, 1, 300, 0, 3 },
-            new[] { Params.minRPM, Params.maxRPM, Params.minFeed, Params.maxFeed, Params.minPower, Params.maxPower });
+        Assert.Equal(new[] { 10.5, 0.003, 12000, 2, 0.3, 0.8, 0.25, 0.125, 0.5, 600, 1000, 24000, 1, 300, 0, 3 }, ParamValues());
     }
 
     [Fact]
@@ -81,25 +90,18 @@ public class DataStoreTests : IDisposable
     {
         File.WriteAllText(path, "<MaterialItems><Item Name='Old' ChipLoad='1' CuttingSpeed='1' UnitPower='1'/></MaterialItems>");
         double[] values = Enumerable.Range(1, 16).Select(i => i + 0.5).ToArray();
-        Params.feedRate = values[0]; Params.chipLoad = values[1]; Params.spindleRPM = values[2]; Params.spindlePower = values[3];
-        Params.unitPower = values[4]; Params.spindleEffic = values[5]; Params.cutWidth = values[6]; Params.cutDepth = values[7];
-        Params.cutterDiam = values[8]; Params.cuttingSpeed = values[9]; Params.minRPM = values[10]; Params.maxRPM = values[11];
-        Params.minFeed = values[12]; Params.maxFeed = values[13]; Params.minPower = values[14]; Params.maxPower = values[15];
-
+        SetParams(values);
         new DataStore(path).saveItems(new List<MaterialItem>
         {
             new MaterialItem("Titanium", "0.001", "50", "3"),
             new MaterialItem("Brass", "0.004", "300", ""),
         });
-        foreach (FieldInfo field in typeof(Params).GetFields())
-            field.SetValue(null, 0.0);
+        SetParams(new double[16]);
         List<MaterialItem> items = new DataStore(path).loadItems();
 
         Assert.Equal(new[] { "Brass", "0.004", "300", "" }, Row(items[0]));
         Assert.Equal(new[] { "Titanium", "0.001", "50", "3" }, Row(items[1]));
         Assert.Equal(2, items.Count);
-        Assert.Equal(values, new[] { Params.feedRate, Params.chipLoad, Params.spindleRPM, Params.spindlePower, Params.unitPower,
-            Params.spindleEffic, Params.cutWidth, Params.cutDepth, Params.cutterDiam, Params.cuttingSpeed, Params.minRPM,
-            Params.maxRPM, Params.minFeed, Params.maxFeed, Params.minPower, Params.maxPower });
+        Assert.Equal(values, ParamValues());
     }
 }
