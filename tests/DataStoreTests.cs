@@ -70,7 +70,7 @@ public class DataStoreTests : IDisposable
     {
         File.WriteAllText(path,
             "<MaterialItems>" +
-            $"<Item Name='Steel' ChipLoad='{0.002}' CuttingSpeed='100' UnitPower='{1.5}'/>" +
+            "<Item Name='Steel' ChipLoad='0.002' CuttingSpeed='100' UnitPower='1.5'/>" +
             "<Item Name='Aluminium' ChipLoad='0' CuttingSpeed='800'/>" +
             $"<DefaultValues feedRate='{10.5}' chipLoad='{0.003}' spindleRPM='12000' spindlePower='2' unitPower='{0.3}'" +
             $" spindleEffic='{0.8}' cutWidth='{0.25}' cutDepth='{0.125}' cutterDiam='{0.5}' cuttingSpeed='600'/>" +
@@ -80,7 +80,7 @@ public class DataStoreTests : IDisposable
         List<MaterialItem> items = new DataStore(path).loadItems();
 
         Assert.Equal(new[] { "Aluminium", "0", "800", "" }, Row(items[0]));
-        Assert.Equal(new[] { "Steel", 0.002.ToString(), "100", 1.5.ToString() }, Row(items[1]));
+        Assert.Equal(new[] { "Steel", "0.002", "100", "1.5" }, Row(items[1]));
         Assert.Equal(2, items.Count);
         Assert.Equal(new[] { 10.5, 0.003, 12000, 2, 0.3, 0.8, 0.25, 0.125, 0.5, 600, 1000, 24000, 1, 300, 0, 3 }, ParamValues());
     }
