@@ -60,7 +60,15 @@ namespace SFCalc_App
             xd.XmlResolver = null;
             
             lfile = new FileStream(filePath, FileMode.Open);
-            xd.Load(lfile);            
+            try
+            {
+                xd.Load(lfile);
+            }
+            finally
+            {
+                // Closed here so a malformed file or a bad number below leaves no handle open.
+                lfile.Close();
+            }
             
             // Items are matched by tag anywhere in the document, not only as direct children of
             // the root.
@@ -108,7 +116,6 @@ namespace SFCalc_App
                 Params.maxPower = Convert.ToDouble(ele.GetAttribute("maxPower"));
             }
             
-            lfile.Close();
             // Sorting uses the default string comparison of name; items with equal names keep
             // their file order.
             List<MaterialItem> items = materialItems.OrderBy(o => o.name).ToList();
