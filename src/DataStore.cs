@@ -118,8 +118,7 @@ namespace SFCalc_App
             
             // Sorting uses the default string comparison of name; items with equal names keep
             // their file order.
-            List<MaterialItem> items = materialItems.OrderBy(o => o.name).ToList();
-            return items;
+            return materialItems.OrderBy(o => o.name).ToList();
         }
 
         /// <summary>
